@@ -13,6 +13,7 @@ namespace WebApplication1
         protected HtmlForm form1;
         protected Label lblTip;
         protected Button btnClick;
+        protected MyWebCtrls.ComboxTextBox myCTB;
 
         protected override void OnInit(EventArgs e)
         {
