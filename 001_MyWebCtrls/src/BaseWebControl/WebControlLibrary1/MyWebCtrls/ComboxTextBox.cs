@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Web;
 using System.Web.UI;
@@ -15,8 +14,6 @@ namespace MyWebCtrls
         PersistChildren(false)]
     public class ComboxTextBox : WebControl, IPostBackDataHandler
     {
-        private EventHandler TextChangedHandler;
-
         private string m_JQueryPath;
         [Description("所引用的 JQuery文件路径(可为空，为空时，必须要在页面中放置jquery文件的引用)")]
         [Category("相关引用文件")]
@@ -249,24 +246,12 @@ namespace MyWebCtrls
 
 
         #region 事件处理及相关实现
-        public event EventHandler TextChanged
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add
-            {
-                TextChangedHandler = (EventHandler)Delegate.Combine(TextChangedHandler, value);
-            }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove
-            {
-                TextChangedHandler = (EventHandler)Delegate.Remove(TextChangedHandler, value);
-            }
-        }
+        public event EventHandler TextChanged;
         private void OnTextChanged(object sender, EventArgs e)
         {
-            if ((null != TextChangedHandler))
+            if (null != TextChanged)
             {
-                TextChangedHandler(sender, e);
+                TextChanged(sender, e);
             }
         }
 
