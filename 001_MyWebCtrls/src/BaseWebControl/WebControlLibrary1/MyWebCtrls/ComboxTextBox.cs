@@ -258,10 +258,10 @@ namespace MyWebCtrls
         #region IPostBackDataHandler
         public bool LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
         {
-            String tempVal = postCollection[postDataKey];
-            if (!this.Text.Equals(tempVal))
+            String postedText = postCollection[postDataKey];
+            if (!this.Text.Equals(postedText))
             {
-                this.Text = tempVal;
+                this.Text = postedText;
                 return true;
             }
             else
